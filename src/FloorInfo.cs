@@ -1,0 +1,11 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class FloorInfo : MonoBehaviour
+{
+    public void Start()
+    {
+        GetComponent<TextMeshProUGUI>().text = SceneManager.GetActiveScene().name;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class RandomFloatingObjects : MonoBehaviour
+{
+    public GameObject[] Prefabs;
+    public float Probability = 0.4f;
+
+    private void Awake()
+    {
+        foreach (Transform t in transform)
+        {
+            if (t.gameObject.name.ToLower().Contains("gameobject") && Random.value < Probability)
+            {
+                var p = Prefabs[Random.Range(0, Prefabs.Length)];
+                var obj = Instantiate(p, t);
+                obj.transform.localPosition = Vector3.zero;
+                obj.transform.rotation = Quaternion.Euler(obj.transform.eulerAngles.x, 360f*Random.value, 0f);
+            }
+        }
+    }
+}
