@@ -66,7 +66,7 @@ public class GameObject : Object
         return c;
     }
 
-    // Awake waits for the scene's wake, as every call here comes from a scene builder.
+    // Without Awake: a scene's load wakes what its builder adds.
     public T AddComponent<T>() where T : Component => (T)Add(typeof(T));
 
     public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();

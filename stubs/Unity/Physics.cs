@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics: axis-aligned boxes (rotation ignored), bodies, casts and a straight-line nav agent.
+// Stand-in for the Unity engine's physics: axis-aligned boxes (rotation ignored), bodies, contacts and casts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,14 +18,7 @@ public class BoxCollider : Collider
     internal Vector3 Min => Centre - Half;
     internal Vector3 Max => Centre + Half;
     Vector3 Centre => transform.position + Vector3.Scale(transform.lossyScale, center);
-    Vector3 Half
-    {
-        get
-        {
-            Vector3 s = Vector3.Scale(transform.lossyScale, size) / 2f;
-            return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z));
-        }
-    }
+    Vector3 Half => Vector3.Scale(transform.lossyScale, size) / 2f;
 }
 
 public class Rigidbody : Component
