@@ -70,11 +70,12 @@ public class GameTests
         Engine.Step();
         var line = p.LineParent.GetComponentInChildren<LineRenderer>();
         Assert.Equal((1f, 4, 10f), (p.BulletRoot.transform.forward.z, line.positionCount, line.GetPosition(1).z));
-        Assert.True(line.GetPosition(2).z < 0f);
+        var sight = p.GunParent.GetComponentInChildren<LineRenderer>();
+        Assert.True(line.GetPosition(2).z < 0f && Round(Vector3.Distance(sight.GetPosition(0), sight.GetPosition(1))) == 5.5f);
         p.transform.position = new Vector3(7f, 0f, -4f);
         Mouse(10f, -4f);
         Engine.Step();
-        Assert.Equal(10f, Round(p.GunParent.GetComponentInChildren<LineRenderer>().GetPosition(1).x));
+        Assert.Equal(10f, Round(sight.GetPosition(1).x));
 
         p.transform.position = new Vector3(0f, 0f, -6f);
         var enemy = Lure();
@@ -107,7 +108,7 @@ public class GameTests
         var enemy = Enemy("EnemyRandom");
         Mouse(3f, 3f);
         Hold("Fire2", 0.05f);
-        Assert.Equal(Color.gray, info.color);
+        Assert.Equal((Color.gray, true), (info.color, info.fillAmount < 0.1f));
         Assert.True(Until(() => enemy.Vulnerable, 5f));
         var granade = One<Granade>();
         Assert.True(granade.GetComponent<Rigidbody>().velocity.magnitude < 0.5f && granade.GetComponentInChildren<MeshRenderer>().enabled);
@@ -183,7 +184,7 @@ public class GameTests
         Mouse(enemy.transform.position.x, enemy.transform.position.z);
         Hold("Fire1", 0.1f);
         Until(() => enemy.Morale < 0.05f);
-        Assert.Equal((0.03f, 0.1f), (enemy.Morale, p.Morale));
+        Assert.Equal((0.03f, 0.1f, 0), (enemy.Morale, p.Morale, Engine.All<Bullet>().Count));
         Engine.Run(2f);
         Assert.True(Round(p.Morale) == 0.13f && Output.Contains("sound HitSound") && Output.Contains("sound MoraleGainSound"));
         Hold("Fire1", 0.1f);
@@ -230,6 +231,9 @@ public class GameTests
         Assert.True(Output.Contains("sound CantAdvanceSound") && Scene == "1F");
         AtTheStairs(0.2f);
         Assert.True(stairs.AdvanceParent.activeSelf && !stairs.NotEnoughParent.activeSelf && stairs.Arrow.activeSelf);
+        float z = stairs.Arrow.transform.localPosition.z;
+        Engine.Run(0.7f);
+        Assert.InRange(stairs.Arrow.transform.localPosition.z, 0f, z - 0.1f);
         Hold("Interact", 1f);
         Engine.Step();
         Assert.Equal(("2F", 0.2f), (Scene, Player.Instance.Morale));
