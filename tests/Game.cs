@@ -50,11 +50,12 @@ static class Game
     }
 
     // Throws a grenade ahead and to the right, where the roaming enemy walks, and waits until it is lured.
-    public static Enemy Lure()
+    public static Enemy Lure(Action thrown = null)
     {
         var enemy = Enemy("EnemyRandom");
         Mouse(3f, 3f);
         Hold("Fire2", 0.05f);
+        thrown?.Invoke();
         Assert.True(Until(() => enemy.Vulnerable, 5f));
         return enemy;
     }

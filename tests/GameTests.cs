@@ -105,11 +105,7 @@ public class GameTests
     {
         var p = Floor();
         var info = One<GranadeLoadInfo>().GetComponent<Image>();
-        var enemy = Enemy("EnemyRandom");
-        Mouse(3f, 3f);
-        Hold("Fire2", 0.05f);
-        Assert.Equal((Color.gray, true), (info.color, info.fillAmount < 0.1f));
-        Assert.True(Until(() => enemy.Vulnerable, 5f));
+        var enemy = Lure(() => Assert.Equal((Color.gray, true), (info.color, info.fillAmount < 0.1f)));
         var granade = One<Granade>();
         Assert.True(granade.GetComponent<Rigidbody>().velocity.magnitude < 0.5f && granade.GetComponentInChildren<MeshRenderer>().enabled);
         Assert.True(Vector3.Distance(granade.transform.position, p.transform.position) > 2f && enemy.BaitIndicator.activeSelf);
