@@ -52,7 +52,7 @@ public static class Program
                     break;
             }
         }
-        catch (FormatException)
+        catch (Exception e) when (e is FormatException || e is InvalidCastException)
         {
             Console.WriteLine(Help);
         }
