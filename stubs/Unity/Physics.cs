@@ -80,12 +80,13 @@ public static class Physics
         foreach (var body in Engine.All<Rigidbody>().Where(b => !b.isKinematic))
             body.Move(dt);
         var boxes = Engine.All<BoxCollider>().Where(c => c.enabled).ToArray();
+        var bodies = boxes.Select(c => c.GetComponentInParent<Rigidbody>()).ToArray();
         var now = new HashSet<(BoxCollider, BoxCollider)>();
         for (int i = 0; i < boxes.Length; i++)
             for (int j = i + 1; j < boxes.Length; j++)
             {
                 BoxCollider a = boxes[i], b = boxes[j];
-                Rigidbody ra = a.GetComponentInParent<Rigidbody>(), rb = b.GetComponentInParent<Rigidbody>();
+                Rigidbody ra = bodies[i], rb = bodies[j];
                 if ((ra == null && rb == null) || ra == rb)
                     continue;
                 Vector3 low = Max(a.Min, b.Min), high = Min(a.Max, b.Max), depth = high - low;
