@@ -105,7 +105,7 @@ public class Enemy : MonoBehaviour
         if (_agent.hasPath && _state != EnemyState.Dead)
         {
             Vector3 dir = _agent.steeringTarget - transform.position;
-            dir.y = transform.position.y;
+            dir.y = 0f;
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), RotationSpeed*Time.deltaTime);
         }
     }

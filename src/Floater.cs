@@ -17,7 +17,7 @@ public class Floater : MonoBehaviour
     void Update()
     {
         Vector3 pos = InitPos;
-        pos.y = Amount.y * Mathf.Sin((Time.time+Seed)*Speed);
+        pos.y += Amount.y * Mathf.Sin((Time.time+Seed)*Speed);
         transform.localPosition = pos;
     }
 }

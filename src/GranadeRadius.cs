@@ -32,7 +32,7 @@ public class GranadeRadius : MonoBehaviour
                 _collider.enabled = true;
             }
             _meshRenderer.enabled = true;
-            _alpha += Time.deltaTime*2f;
+            _alpha = Mathf.Clamp01(_alpha + Time.deltaTime*2f);
         }
 
         var c = _meshRenderer.material.color;

@@ -39,7 +39,7 @@ public class SightLine : MonoBehaviour
         }
         else
         {
-            _lineRenderer.SetPosition(1, transform.position + shootTrajectory * MaxLength);
+            _lineRenderer.SetPosition(1, transform.position + shootTrajectory.normalized * MaxLength);
         }
     }
 }

@@ -105,16 +105,16 @@ public class Stairs : MonoBehaviour
     }
 
     /// <summary>
-    /// _loading is set after the optional wait. The wait uses real time, so it still runs when
-    /// timeScale is zero.
+    /// _loading is set before the optional wait, so no second load starts during it. The wait uses
+    /// real time, so it still runs when timeScale is zero.
     /// </summary>
     public IEnumerator LoadLevel(string name, bool wait)
     {
         if (!_loading)
         {
+            _loading = true;
             if (wait) yield return new WaitForSecondsRealtime(3);
             Debug.Log("Loading.");
-            _loading = true;
             yield return Fader.Instance.Fade();
             SceneManager.LoadScene(name);
         }

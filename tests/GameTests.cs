@@ -181,10 +181,9 @@ public class GameTests
         Hold("Fire1", 0.1f);
         Until(() => enemy.Morale < 0.05f);
         Assert.Equal((0.03f, 0.1f, 0), (enemy.Morale, p.Morale, Engine.All<Bullet>().Count));
-        Engine.Run(2f);
-        Assert.True(Round(p.Morale) == 0.13f && Output.Contains("sound HitSound") && Output.Contains("sound MoraleGainSound"));
         Hold("Fire1", 0.1f);
         Engine.Run(2f);
+        Assert.True(Round(p.Morale) == 0.13f && Output.Contains("sound HitSound") && Output.Contains("sound MoraleGainSound"));
         Assert.Equal((0f, true, false), (enemy.Morale, enemy.Dead.activeSelf, enemy.Normal.activeSelf));
         Assert.Contains("sound DeathSound", Output);
 
@@ -250,7 +249,7 @@ public class GameTests
         Engine.Run(51f);
         Assert.Equal(1f, drown.color.a);
         Engine.Run(3f);
-        Assert.Equal("Start", Scene);
+        Assert.Equal(("Start", 2), (Scene, Output.Split("Loading.").Length));
     }
 
     [Fact]
