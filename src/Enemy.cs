@@ -133,11 +133,11 @@ public class Enemy : MonoBehaviour
     {
         if (!Physics.Raycast(transform.position, other.transform.position - transform.position, Vector3.Distance(transform.position, other.transform.position) + 0.2f, 1 << LayerMask.NameToLayer("Wall")))
         {
-            var other2 = other.gameObject.GetComponent<Enemy>();
-            var other1 = other.gameObject.GetComponent<Player>();
-            if (other1 || (other2 && other2.Hunting))
+            var enemy = other.gameObject.GetComponent<Enemy>();
+            var player = other.gameObject.GetComponent<Player>();
+            if (player || (enemy && enemy.Hunting))
             {
-                ChasePlayer(other1 != null);
+                ChasePlayer(player != null);
             }
         }
         
