@@ -3,16 +3,16 @@ using UnityEngine.UI;
 
 public class GranadeLoadInfo : MonoBehaviour
 {
-    private Image _sr;
+    private Image _image;
     
     void Awake()
     {
-        _sr = GetComponent<Image>();
+        _image = GetComponent<Image>();
     }
 
     void Update()
     {
-        _sr.color = Player.Instance.GranadeAmount >= 1f ? Color.white : Color.gray;
-        _sr.fillAmount = Player.Instance.GranadeAmount;
+        _image.color = Player.Instance.GranadeAmount >= 1f ? Color.white : Color.gray;
+        _image.fillAmount = Player.Instance.GranadeAmount;
     }
 }
