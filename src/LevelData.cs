@@ -22,7 +22,6 @@ public class LevelData : MonoBehaviour
 
     void Update()
     {
-        float t = UnityEngine.Time.time - _startTime;
-        RelativeTime = t/Time;
+        RelativeTime = (UnityEngine.Time.time - _startTime)/Time;
     }
 }

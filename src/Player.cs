@@ -72,8 +72,7 @@ public class Player : MonoBehaviour
         {
             Vector3 v = hit.point - transform.position;
             v.y = 0;
-            Quaternion q = Quaternion.LookRotation(v, Vector3.up);
-            BulletRoot.transform.rotation = q;
+            BulletRoot.transform.rotation = Quaternion.LookRotation(v, Vector3.up);
         }
 
         if (Input.GetButton("Fire1") && Pleasure > 0f && !Pleasuring && _timeSinceLastShot > ShootInterval)
@@ -151,8 +150,7 @@ public class Player : MonoBehaviour
                 }
             }
         }
-        Vector3 vel = new Vector3(Input.GetAxisRaw("Horizontal"), 0f, Input.GetAxisRaw("Vertical")) * MoveSpeed * (Pleasure > 0f ? 1f : NoPleasureSpeedMult);
-        _rb.velocity = vel;
+        _rb.velocity = new Vector3(Input.GetAxisRaw("Horizontal"), 0f, Input.GetAxisRaw("Vertical")) * MoveSpeed * (Pleasure > 0f ? 1f : NoPleasureSpeedMult);
         if (Pleasuring)
             _rb.velocity = Vector3.zero;
         GetComponent<RigReplace>().Velocity = new Vector3(Input.GetAxisRaw("Horizontal"), 0f, Input.GetAxisRaw("Vertical"));

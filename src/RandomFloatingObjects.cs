@@ -11,8 +11,7 @@ public class RandomFloatingObjects : MonoBehaviour
         {
             if (t.gameObject.name.ToLower().Contains("gameobject") && Random.value < Probability)
             {
-                var p = Prefabs[Random.Range(0, Prefabs.Length)];
-                var obj = Instantiate(p, t);
+                var obj = Instantiate(Prefabs[Random.Range(0, Prefabs.Length)], t);
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.rotation = Quaternion.Euler(obj.transform.eulerAngles.x, 360f*Random.value, 0f);
             }
