@@ -20,7 +20,7 @@ public class SightLine : MonoBehaviour
         // Dropping y keeps the line on the floor plane even when the gun tilts.
         shootTrajectory.y = 0;
 
-        /// Use raycast to check for collision with walls in the direction of shootTrajectory
+        // Use raycast to check for collision with walls in the direction of shootTrajectory
         RaycastHit hit;
 
         // Only colliders on the Wall layer end the line.
